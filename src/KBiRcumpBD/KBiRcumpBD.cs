@@ -16,7 +16,7 @@ namespace KBiRcumpBD
         
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -25,15 +25,15 @@ namespace KBiRcumpBD
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
-            ServiceWrapper<ServiceReference.IKBiRcumpWCF> factory = new ServiceWrapper<ServiceReference.IKBiRcumpWCF>(valueA, valueB);
+            ServiceWrapper<ServiceReference.IKBiRcumpWCF> factory = new ServiceWrapper<ServiceReference.IKBiRcumpWCF>(host, port);
             com = factory.Channel;
         }
 
@@ -269,12 +269,12 @@ namespace KBiRcumpBD
                 g_data_in = p_data_in;
                 object[] pStArrDataIN = (object[])p_data_in;
                 object[] pStArrDataOUT;
-                int pStArrERROR;
+                int ret_;
 
-                pStArrERROR = com.ProgramLogin(pStArrDataIN, out pStArrDataOUT, out p_txtError);
+                ret_ = com.ProgramLogin(pStArrDataIN, out pStArrDataOUT, out p_txtError);
 
                 p_data_out = pStArrDataOUT;
-                return pStArrERROR;
+                return ret_;
             }
             catch (FaultException fex)
             {

@@ -9,9 +9,9 @@ namespace KactusDiscovery
     {
         private readonly ChannelFactory<T> factory;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            string address = string.Format("net.tcp://{0}:{1}/{2}", valueA, valueB, typeof(T).Name.Substring(1));
+            string address = string.Format("net.tcp://{0}:{1}/{2}", host, port, typeof(T).Name.Substring(1));
             factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(address));
         }
 
