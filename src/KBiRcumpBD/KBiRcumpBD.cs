@@ -33,8 +33,7 @@ namespace KBiRcumpBD
             g_host = host;
             g_port = port;
 
-            ServiceWrapper<ServiceReference.IKBiRcumpWCF> factory = new ServiceWrapper<ServiceReference.IKBiRcumpWCF>(host, port);
-            com = factory.Channel;
+            com = new ServiceWrapper<ServiceReference.IKBiRcumpWCF>(host, port).Channel;
         }
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
@@ -90,7 +89,7 @@ namespace KBiRcumpBD
             if (Params is DBNull)
                 Params = "";
             object[] oParam;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 oParam = (object[])Params;
             else
             {
@@ -267,11 +266,9 @@ namespace KBiRcumpBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pStArrDataIN = (object[])p_data_in;
                 object[] pStArrDataOUT;
-                int ret_;
 
-                ret_ = com.ProgramLogin(pStArrDataIN, out pStArrDataOUT, out p_txtError);
+                int ret_ = com.ProgramLogin((object[])p_data_in, out pStArrDataOUT, out p_txtError);
 
                 p_data_out = pStArrDataOUT;
                 return ret_;
@@ -386,10 +383,9 @@ namespace KBiRcumpBD
         {
             try
             {
-                object[] pStdataIN = (object[])pArrPrograma;
                 object[] pDataOUT_;
 
-                com.BuscarPathProgramaArreglo(pStdataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOUT_);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT_);
                 pDataOUT = pDataOUT_;
             }
             catch (FaultException fex)
@@ -414,10 +410,7 @@ namespace KBiRcumpBD
         {
             try
             {
-                object[] pStdataIN = (object[])pDataIN;
-
-                int ret_ = com.GenerarRMT(pStdataIN);
-                return ret_;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException fex)
             {
@@ -441,8 +434,7 @@ namespace KBiRcumpBD
         {
             try
             {
-                object[] paramIN = (object[])pDataIN;
-                com.AsignaEmpresa(paramIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fex)
             {
@@ -468,10 +460,9 @@ namespace KBiRcumpBD
         {
             try
             {
-                object[] p_data_in = (object[])pDataIN;
                 object[] p_data_out;
 
-                int r = com.EjecutarSQL(p_data_in, out p_data_out, out pStError);
+                int r = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return r;
             }
@@ -482,20 +473,18 @@ namespace KBiRcumpBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] p_data_in = (object[])pDataIN;
                 object[] p_data_out;
 
-                int r = com.EjecutarSQL(p_data_in, out p_data_out, out pStError);
+                int r = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return r;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] p_data_in = (object[])pDataIN;
                 object[] p_data_out;
 
-                int r = com.EjecutarSQL(p_data_in, out p_data_out, out pStError);
+                int r = com.EjecutarSQL((object[])pDataIN, out p_data_out, out pStError);
                 pDataOUT = p_data_out;
                 return r;
             }
